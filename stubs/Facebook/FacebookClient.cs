@@ -24,6 +24,7 @@ namespace Facebook
         public object Get(string Path, object Parameters = null)
         {
             JObject Graph = LoadGraph();
+            // An unknown token is refused whatever the path.
             Find(Graph, "me");
             string[] Parts = Path.Split('/', StringSplitOptions.RemoveEmptyEntries);
             JObject Node = Find(Graph, Parts[0]);
