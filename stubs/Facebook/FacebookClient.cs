@@ -57,13 +57,15 @@ namespace Facebook
             }
             Feed.Add(Post);
 
-            File.WriteAllText(Environment.GetEnvironmentVariable("FACEBOOK_GRAPH_FILE"), Graph.ToString());
+            File.WriteAllText(GraphFile, Graph.ToString());
             return Post;
         }
 
+        private static string GraphFile => Environment.GetEnvironmentVariable("FACEBOOK_GRAPH_FILE");
+
         private static JObject LoadGraph()
         {
-            return JObject.Parse(File.ReadAllText(Environment.GetEnvironmentVariable("FACEBOOK_GRAPH_FILE")));
+            return JObject.Parse(File.ReadAllText(GraphFile));
         }
 
         /// <summary>
