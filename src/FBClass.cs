@@ -183,7 +183,7 @@ namespace FBShare2
                         FileName = Path.GetFileName(PhotoPath)
                     }.SetValue(File.ReadAllBytes(PhotoPath));
 
-                    myClient.Post("/" + vAlbum + "/feed", parameters);
+                    myClient.Post("/" + vAlbum + "/photos", parameters);
 
                     return true;
                 }

@@ -19,10 +19,10 @@ namespace FBShare2
             AppSettings.Default.AccessToken = "user-token";
         }
 
-        private static JArray Feed(string ID)
+        private static JArray Feed(string ID, string Edge = "feed")
         {
             JObject Node = JObject.Parse(File.ReadAllText(GraphFile)).Descendants().OfType<JObject>().First(N => (string)N["id"] == ID);
-            return Node["feed"] as JArray ?? new JArray();
+            return Node[Edge] as JArray ?? new JArray();
         }
 
         [Fact]
@@ -68,14 +68,14 @@ namespace FBShare2
         {
             Assert.True(FBClass.PostToPage("200", "page-one-token", "Photo", "", Photo));
 
-            JToken Post = Feed("211").Single();
+            JToken Post = Feed("211", "photos").Single();
             Assert.Equal("200", (string)Post["from"]);
             Assert.Null(Post["link"]);
             Assert.Equal(Path.GetFileName(Photo), (string)Post["source"]["file_name"]);
             Assert.Equal("image/jpeg", (string)Post["source"]["content_type"]);
             Assert.Equal(3, (int)Post["source"]["bytes"]);
-            Assert.Empty(Feed("210"));
-            Assert.Empty(Feed("212"));
+            Assert.Empty(Feed("210", "photos"));
+            Assert.Empty(Feed("212", "photos"));
 
             string Before = File.ReadAllText(GraphFile);
             Assert.False(FBClass.PostToPage("300", "page-two-token", "Photo", "", Photo));
