@@ -148,7 +148,7 @@ namespace FBShare2
 
                 string T = string.Format("type=normal");
 
-                dynamic albumsData = myClient.Get("me/albums", new { fields = T });
+                dynamic albumsData = myClient.Get("me/albums?" + T);
 
                 foreach (var album in albumsData.data)
                 {

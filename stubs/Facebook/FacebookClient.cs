@@ -19,14 +19,14 @@ namespace Facebook
 
         /// <summary>
         /// "me" or "{id}" answers that object; "me/{edge}" or "{id}/{edge}" answers
-        /// { "data": [ the object's edge array ] }. Parameters such as fields are ignored.
+        /// { "data": [ the object's edge array ] }. A query string after "?" is ignored.
         /// </summary>
-        public object Get(string Path, object Parameters = null)
+        public object Get(string Path)
         {
             JObject Graph = LoadGraph();
             // An unknown token is refused whatever the path.
             Find(Graph, "me");
-            string[] Parts = Path.Split('/', StringSplitOptions.RemoveEmptyEntries);
+            string[] Parts = Path.Split('?')[0].Split('/', StringSplitOptions.RemoveEmptyEntries);
             JObject Node = Find(Graph, Parts[0]);
 
             if (Parts.Length == 1)
