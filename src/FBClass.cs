@@ -136,7 +136,7 @@ namespace FBShare2
                     Parameters["link"] = Link; 
                 }
 
-                dynamic response = myClient.Post("/" + PageID + "/feed", Parameters);
+                myClient.Post("/" + PageID + "/feed", Parameters);
 
                 return true;
             }
@@ -146,9 +146,7 @@ namespace FBShare2
 
                 string vAlbum = "";
 
-                string T = string.Format("type=normal");
-
-                dynamic albumsData = myClient.Get("me/albums?" + T);
+                dynamic albumsData = myClient.Get("me/albums?type=normal");
 
                 foreach (var album in albumsData.data)
                 {
@@ -205,7 +203,7 @@ namespace FBShare2
                     Parameters["link"] = Link;
                 }
 
-                dynamic response = myClient.Post("/" + GroupID + "/feed", Parameters);
+                myClient.Post("/" + GroupID + "/feed", Parameters);
 
                 return true;
             }
