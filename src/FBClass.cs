@@ -96,12 +96,12 @@ namespace FBShare2
             // The column is named Page_Name here too; GetGroupIDByName relies only on its index 1.
             DT.Columns.Add("Page_Name");
 
-            dynamic Accounts = myClient.Get( "/me/groups");
-            int Count = Accounts.data.Count;
+            dynamic Groups = myClient.Get( "/me/groups");
+            int Count = Groups.data.Count;
 
             for (int i = 0; i < Count; i++)
             {
-                DT.Rows.Add(Accounts.data[i].id, Accounts.data[i].name);
+                DT.Rows.Add(Groups.data[i].id, Groups.data[i].name);
             }
 
             return DT;
@@ -144,7 +144,7 @@ namespace FBShare2
             {
                 FacebookClient myClient = new FacebookClient(PageAccess);
 
-                string vAlbum = "";
+                string AlbumID = "";
 
                 dynamic albumsData = myClient.Get("me/albums?type=normal");
 
@@ -154,14 +154,14 @@ namespace FBShare2
                     // listed last is used.
                     if (album.name == "Album Name A" || album.name == "Album Name B")
                     {
-                        vAlbum = Convert.ToString(album.id);
+                        AlbumID = Convert.ToString(album.id);
                     }
                 }
 
 
                 // Without a matching album, nothing is posted and false is the only failure
                 // signal. After a post, true is returned; errors from Post surface as exceptions.
-                if (vAlbum == string.Empty)
+                if (AlbumID == string.Empty)
                 {
                     return false;
                 }
@@ -181,7 +181,7 @@ namespace FBShare2
                         FileName = Path.GetFileName(PhotoPath)
                     }.SetValue(File.ReadAllBytes(PhotoPath));
 
-                    myClient.Post("/" + vAlbum + "/photos", parameters);
+                    myClient.Post("/" + AlbumID + "/photos", parameters);
 
                     return true;
                 }
