@@ -19,7 +19,7 @@ namespace FBShare2
             AppSettings.Default.AccessToken = "user-token";
         }
 
-        private static JArray Feed(string ID, string Edge = "feed")
+        private static JArray PostsOn(string ID, string Edge = "feed")
         {
             JObject Node = JObject.Parse(File.ReadAllText(GraphFile)).Descendants().OfType<JObject>().First(N => (string)N["id"] == ID);
             return Node[Edge] as JArray ?? new JArray();
@@ -57,7 +57,7 @@ namespace FBShare2
         {
             Assert.True(FBClass.PostToPage("300", "page-two-token", "Hello page", "https://example.com"));
 
-            JToken Post = Feed("300").Last();
+            JToken Post = PostsOn("300").Last();
             Assert.Equal("Hello page", (string)Post["message"]);
             Assert.Equal("https://example.com", (string)Post["link"]);
             Assert.Equal("300", (string)Post["from"]);
@@ -68,14 +68,14 @@ namespace FBShare2
         {
             Assert.True(FBClass.PostToPage("200", "page-one-token", "Photo", "", Photo));
 
-            JToken Post = Feed("211", "photos").Single();
+            JToken Post = PostsOn("211", "photos").Single();
             Assert.Equal("200", (string)Post["from"]);
             Assert.Null(Post["link"]);
             Assert.Equal(Path.GetFileName(Photo), (string)Post["source"]["file_name"]);
             Assert.Equal("image/jpeg", (string)Post["source"]["content_type"]);
             Assert.Equal(3, (int)Post["source"]["bytes"]);
-            Assert.Empty(Feed("210", "photos"));
-            Assert.Empty(Feed("212", "photos"));
+            Assert.Empty(PostsOn("210", "photos"));
+            Assert.Empty(PostsOn("212", "photos"));
 
             string Before = File.ReadAllText(GraphFile);
             Assert.False(FBClass.PostToPage("300", "page-two-token", "Photo", "", Photo));
@@ -88,7 +88,7 @@ namespace FBShare2
             Assert.True(FBClass.PostToGroup("400", "Hello group", "https://example.com"));
             Assert.True(FBClass.PostToGroup("400", "Group photo", "", Photo));
 
-            JToken[] Posts = Feed("400").TakeLast(2).ToArray();
+            JToken[] Posts = PostsOn("400").TakeLast(2).ToArray();
             Assert.Equal("https://example.com", (string)Posts[0]["link"]);
             Assert.Equal("Group photo", (string)Posts[1]["message"]);
             Assert.Null(Posts[1]["link"]);
